@@ -9,14 +9,12 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid;
 using DevExpress.XtraEditors;
 using Melvovio.Utilitarios.Componentes.Extensoes;
-using DevExpress.Data;
 using System.Drawing;
 using System.Data.Linq;
 using System.Data.Linq.Mapping;
 using NHibernate;
 using NHibernate.Criterion;
 using System.Reflection;
-using DevExpress.XtraEditors.Controls;
 using System.Collections;
 
 namespace Melvovio.Utilitarios.Componentes
@@ -25,7 +23,7 @@ namespace Melvovio.Utilitarios.Componentes
     {
         private string _valoranterior;
         private Keys _key = Keys.F5;
-        private LookupButton _button;
+        private DevButton _button;
         private DataContext _contextolinq;
         private string[] _campospesquisa;
         private string _tabela;
@@ -55,7 +53,7 @@ namespace Melvovio.Utilitarios.Componentes
 
         public EventHandler OnIDChanged { get { return _onIDChanged; } set { _onIDChanged = value; } }
         public Keys Key { get { return _key; } set { _key = value; } }
-        public LookupButton ButtonLookup { get { return _button; } set { _button = value; } }
+        public DevButton ButtonLookup { get { return _button; } set { _button = value; } }
         [Obsolete]
         public DataContext ContextoLinq { get { return _contextolinq; } set { _contextolinq = value; } }
         public string[] CamposPesquisa

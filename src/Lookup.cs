@@ -256,6 +256,10 @@ namespace Melvovio.Utilitarios.Componentes
                     {
                         if (this.CamposPesquisa[i][0] == '=')
                         {
+                            if (validaID == true)
+                            {
+                                sql.AppendLine(" OR ");
+                            }
                             sql.AppendLine(" (cast(" + this.CamposPesquisa[i].Substring(1) + " as varchar(max)) = {0}) ");
                             validaID = true;
                         }
@@ -502,11 +506,17 @@ namespace Melvovio.Utilitarios.Componentes
                 }
             }
             sql.AppendLine(" from " + this.Tabela + " " + this.Join + " where " + this.Tabela + ".id > 0 and " + this.Where + " (");
+            bool primeiro = true;
             for (int i = 0; i < this.CamposPesquisa.Length; i++)
             {
                 if (this.CamposPesquisa[i][0] == '=')
                 {
+                    if (primeiro == false)
+                    {
+                        sql.AppendLine(" OR ");
+                    }
                     sql.AppendLine(" (cast(" + this.CamposPesquisa[i].Substring(1) + " as varchar(max)) = {0}) ");
+                    primeiro = false;
                 }
             }
             sql.AppendLine(")");

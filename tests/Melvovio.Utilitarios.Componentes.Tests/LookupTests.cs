@@ -168,6 +168,18 @@ namespace Melvovio.Utilitarios.Componentes.Tests
         }
 
         [Fact]
+        public void ContextoLinqAchaPorQualquerDosCamposExatos()
+        {
+            PeloContexto(lookup);
+            lookup.CamposPesquisa = new[] { "=Codigo", "=ID", "Nome" };
+            Buscar("20");
+            Assert.Equal(2, lookup.ID);
+            Buscar("3");
+            Assert.Equal("30 | 3", lookup.Text);
+            Assert.Equal(3, lookup.ID);
+        }
+
+        [Fact]
         public void ContextoLinqComVariosAbreOsResultados()
         {
             PeloContexto(lookup);

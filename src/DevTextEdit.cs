@@ -14,6 +14,7 @@ namespace Melvovio.Utilitarios.Componentes
         {
             // Letters typed become upper case before the keystroke is passed on.
             e.KeyChar = Char.ToUpper(e.KeyChar);
+            base.OnKeyPress(e);
         }
     }
 }

@@ -124,7 +124,7 @@ namespace Melvovio.Utilitarios.Componentes
                 catch { }
                 if (id > 0)
                 {
-                    HLocalizar(id);
+                    Localizar(id);
                 }
             }
         }
@@ -367,6 +367,7 @@ namespace Melvovio.Utilitarios.Componentes
             GridConsultaPesquisa gridConsultaPesquisa = new GridConsultaPesquisa(FiltroResultado, ColunaDescricao, ColunaTamanho);
             gridConsultaPesquisa.Caption = TituloTelaPesquisa;
             gridConsultaPesquisa.ShowDialog();
+            gridConsultaPesquisa.Dispose();
             if (gridConsultaPesquisa.Retorno != 0)
             {
                 Localizar(gridConsultaPesquisa.Retorno);
@@ -589,7 +590,9 @@ namespace Melvovio.Utilitarios.Componentes
                         Selecionado = Crit.UniqueResult();
                     }
                     catch (Exception)
-                    { }
+                    {
+                        Selecionado = null;
+                    }
                 }
 
                 if (Selecionado != null)
@@ -607,10 +610,13 @@ namespace Melvovio.Utilitarios.Componentes
                 {
                     string _campo = item;
                     PropertyInfo propriedadeEspecial = Exemplo.GetType().GetProperty(_campo.Split('.')[0]);
+                    string joinCampo = montaJoin + propriedadeEspecial.Name;
 
                     while (_campo.Contains("."))
                     {
-                        sBuilder.Append(montaJoin + propriedadeEspecial.Name + " " + _campo.Split('.')[0].ToLowerInvariant());
+                        sBuilder.Append(joinCampo + " " + _campo.Split('.')[0].ToLowerInvariant());
+                        // Each level joins from the alias of the one before.
+                        joinCampo = " join fetch " + _campo.Split('.')[0].ToLowerInvariant() + "." + _campo.Split('.')[1];
 
                         _campo = _campo.Substring(_campo.IndexOf(".") + 1);
                     }
@@ -729,7 +735,7 @@ namespace Melvovio.Utilitarios.Componentes
                     propriedadeEspecial = tipoArgumentoLista.GetProperty(campo.Split('.')[0], BindingFlags.IgnoreCase | BindingFlags.Public | BindingFlags.Instance);
                 }
             }
-            string nomeCampoOriginal = campoOriginal.Substring(0, (campoOriginal.LastIndexOf("."))).ToLowerInvariant();
+            string nomeCampoOriginal = campoOriginal.Substring(0, (campoOriginal.LastIndexOf("."))).Split('.').Last().ToLowerInvariant();
             valor = nomeCampoOriginal + "." + campoOriginal.Substring(campoOriginal.LastIndexOf(".") + 1) + " LIKE '" + valorBuscado + "%' ";
             if (tipoPropriedadeEspecial.FullName.Contains("Collection"))
             {
@@ -871,7 +877,7 @@ namespace Melvovio.Utilitarios.Componentes
 
             return obj;
         }
-        private ICriterion CreateJunction(Junction junction, List<string> CamposRestricoes, Type exemploClass)
+        private ICriterion CreateJunction(Junction junction, List<string> CamposRestricoes, Type exemploClass, object exemploAninhado = null)
         {
             bool isInt = exemploClass.Equals(typeof(Int16));
 
@@ -881,13 +887,19 @@ namespace Melvovio.Utilitarios.Componentes
                 {
                     if (campo.Contains("."))
                     {
-                        junction.Add(CreateJunction(Restrictions.Disjunction(), new List<string>() { campo.Substring(campo.IndexOf(".") + 1) }, Exemplo.GetType().GetProperty(campo.Split('.')[0]).PropertyType));
+                        PropertyInfo propriedadeAninhada = Exemplo.GetType().GetProperty(campo.Split('.')[0]);
+                        object valorAninhado = propriedadeAninhada.GetValue(Exemplo, null);
+                        if (valorAninhado != null)
+                        {
+                            // The nested example filters the nested entity's table; the property takes the ids found.
+                            junction.Add(Subqueries.PropertyIn(propriedadeAninhada.Name, DetachedCriteria.For(propriedadeAninhada.PropertyType).Add(CreateJunction(Restrictions.Disjunction(), new List<string>() { campo.Substring(campo.IndexOf(".") + 1) }, propriedadeAninhada.PropertyType, valorAninhado)).SetProjection(Projections.Id())));
+                        }
                     }
                     Example example;
 
                     if (!isInt)
                     {
-                        example = Example.Create(exemploClass).ExcludeZeroes().IgnoreCase().ExcludeNulls().EnableLike(MatchMode.Start);
+                        example = Example.Create(exemploAninhado).ExcludeZeroes().IgnoreCase().ExcludeNulls().EnableLike(MatchMode.Start);
                     }
                     else
                     {

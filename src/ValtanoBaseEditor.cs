@@ -161,6 +161,7 @@ namespace Melvovio.Utilitarios.Componentes
             // Upper-cases every typed character, so letters are entered in upper case whatever the
             // keyboard state.
             e.KeyChar = Char.ToUpper(e.KeyChar);
+            base.OnKeyPress(e);
         }
 
         protected override void OnGotFocus(EventArgs e)

@@ -9,10 +9,17 @@ using System.IO;
 
 namespace Melvovio.Utilitarios.Componentes.Tests
 {
+    public class Estado
+    {
+        public virtual int ID { get; set; }
+        public virtual string Nome { get; set; }
+    }
+
     public class Cidade
     {
         public virtual int ID { get; set; }
         public virtual string Nome { get; set; }
+        public virtual Estado Estado { get; set; }
     }
 
     public class Cliente
@@ -24,14 +31,15 @@ namespace Melvovio.Utilitarios.Componentes.Tests
     }
 
     /// <summary>
-    /// A database file on the SQL Server stand-in, with two cities and three clients, reached
+    /// A database file on the SQL Server stand-in, with two states, two cities and three clients, reached
     /// through NHibernate or a DataContext.
     /// </summary>
     public class Banco : IDisposable
     {
         private const string Mapeamento =
             "<hibernate-mapping xmlns='urn:nhibernate-mapping-2.2' assembly='Melvovio.Utilitarios.Componentes.Tests' namespace='Melvovio.Utilitarios.Componentes.Tests'>" +
-            "<class name='Cidade'><id name='ID'><generator class='assigned'/></id><property name='Nome'/></class>" +
+            "<class name='Estado'><id name='ID'><generator class='assigned'/></id><property name='Nome'/></class>" +
+            "<class name='Cidade'><id name='ID'><generator class='assigned'/></id><property name='Nome'/><many-to-one name='Estado'/></class>" +
             "<class name='Cliente'><id name='ID'><generator class='assigned'/></id><property name='Codigo'/><property name='Nome'/><many-to-one name='Cidade'/></class>" +
             "</hibernate-mapping>";
 
@@ -52,8 +60,12 @@ namespace Melvovio.Utilitarios.Componentes.Tests
             fabrica = configuracao.BuildSessionFactory();
             using (ISession sessao = fabrica.OpenSession())
             {
-                Cidade recife = new Cidade { ID = 1, Nome = "Recife" };
-                Cidade natal = new Cidade { ID = 2, Nome = "Natal" };
+                Estado pernambuco = new Estado { ID = 1, Nome = "Pernambuco" };
+                Estado potiguar = new Estado { ID = 2, Nome = "Rio Grande do Norte" };
+                Cidade recife = new Cidade { ID = 1, Nome = "Recife", Estado = pernambuco };
+                Cidade natal = new Cidade { ID = 2, Nome = "Natal", Estado = potiguar };
+                sessao.Save(pernambuco);
+                sessao.Save(potiguar);
                 sessao.Save(recife);
                 sessao.Save(natal);
                 sessao.Save(new Cliente { ID = 1, Codigo = 10, Nome = "Ana", Cidade = recife });

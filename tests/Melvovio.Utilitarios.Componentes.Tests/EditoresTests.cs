@@ -41,11 +41,14 @@ namespace Melvovio.Utilitarios.Componentes.Tests
         {
             foreach (TextEdit editor in new TextEdit[] { new ValtanoBaseEditor(), new DevTextEdit(), new Lookup() })
             {
+                string recebidas = "";
+                editor.KeyPress += (sender, e) => recebidas += e.KeyChar;
                 using (Ajuda.Mostrar(editor))
                 {
                     Ajuda.Focar(editor);
                     Ajuda.Digitar(editor, "joão 1");
                     Assert.Equal("JOÃO 1", editor.EditValue);
+                    Assert.Equal("JOÃO 1", recebidas);
                 }
             }
         }
@@ -157,6 +160,7 @@ namespace Melvovio.Utilitarios.Componentes.Tests
             Assert.Equal("CNPJ inválido.", Validar(FuncaoValidacao.Cnpj, "00.000.000/0000-00"));
             Assert.Equal("", Validar(FuncaoValidacao.Cpf, "529.982.247-25"));
             Assert.Equal("CPF inválido.", Validar(FuncaoValidacao.Cpf, "529.982.247-52"));
+            Assert.Equal("CPF inválido.", Validar(FuncaoValidacao.Cpf, "529.982.a47-25"));
             Assert.Equal("", Validar(FuncaoValidacao.SomenteLetras, "ÁGUA"));
             Assert.Equal("Valor inválido.", Validar(FuncaoValidacao.SomenteLetras, "AB1"));
             Assert.Equal("", Validar(FuncaoValidacao.SomenteNumeral, "1.2,3"));
@@ -166,6 +170,8 @@ namespace Melvovio.Utilitarios.Componentes.Tests
             Assert.Equal("", Validar(FuncaoValidacao.MaiorQueZero, "5"));
             Assert.Equal("Valor tem que ser maior que 0 (Zero).", Validar(FuncaoValidacao.MaiorQueZero, "0"));
             Assert.Equal("Valor inválido.", Validar(FuncaoValidacao.MaiorQueZero, "ABC"));
+            Assert.Equal("Valor inválido.", Validar(FuncaoValidacao.MaiorQueZero, DBNull.Value));
+            Assert.Equal("Valor inválido.", Validar(FuncaoValidacao.MaiorQueZero, new string('9', 30)));
         }
 
         [Fact]

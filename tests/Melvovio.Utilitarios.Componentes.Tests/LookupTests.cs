@@ -144,6 +144,14 @@ namespace Melvovio.Utilitarios.Componentes.Tests
             lookup.Text = "AN";
             lookup.Localizar();
             Assert.Equal(1, lookup.ID);
+
+            // A dotted restriction filters by the nested entity's value.
+            lookup.Exemplo = new Cliente { Cidade = new Cidade { Nome = "Natal" } };
+            lookup.CamposRestricoesOR.Clear();
+            lookup.CamposRestricoesAND.Add("Cidade.Nome");
+            lookup.Text = "AN";
+            lookup.Localizar();
+            Assert.Equal(2, lookup.ID);
         }
 
         [Fact]
@@ -153,6 +161,10 @@ namespace Melvovio.Utilitarios.Componentes.Tests
             Buscar("reci");
             Assert.Equal("Ana | Recife", lookup.Text);
             Assert.Equal(1, lookup.ID);
+
+            PelaSessao("Nome", "Cidade.Estado.Nome");
+            Buscar("pern");
+            Assert.Equal("Ana | Pernambuco", lookup.Text);
         }
 
         [Fact]
@@ -242,6 +254,12 @@ namespace Melvovio.Utilitarios.Componentes.Tests
             Assert.Equal(0, lookup.ID);
             Assert.Null(lookup.Selecionado);
             Assert.Equal("", lookup.Text);
+
+            Lookup linq = new Lookup();
+            PeloContexto(linq);
+            linq.EditValue = new Cliente { ID = 3 };
+            Assert.Equal(3, linq.ID);
+            Assert.Equal("30 | Bruno", linq.Text);
         }
 
         [Fact]

@@ -16,8 +16,9 @@ namespace Melvovio.Utilitarios.Componentes.FuncoesValidacao.Impl
                 varCNPJ = varCNPJ.Replace("/", "");
                 varCNPJ = varCNPJ.Replace(".", "");
                 varCNPJ = varCNPJ.Replace("-", "");
-                // All zeros would pass the check-digit test, so it is rejected explicitly.
-                if (varCNPJ == "00000000000000")
+                // All zeros would pass the check-digit test, so it is rejected explicitly, as is a
+                // value of other than 14 characters.
+                if (varCNPJ == "00000000000000" || varCNPJ.Length != 14)
                     return "CNPJ inválido.";
 
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace Melvovio.Utilitarios.Componentes.FuncoesValidacao.Impl
 {
@@ -16,8 +17,9 @@ namespace Melvovio.Utilitarios.Componentes.FuncoesValidacao.Impl
                 cpf = cpf.Trim();
                 cpf = cpf.Replace(".", "").Replace("-", "");
                 // Only dots and hyphens are removed, so any other separator makes the length
-                // differ from 11.
-                if (cpf.Length != 11)
+                // differ from 11. A letter or other non-digit, or eleven identical digits, is
+                // invalid too.
+                if (cpf.Length != 11 || cpf.Any(c => c < '0' || c > '9') || cpf == new string(cpf[0], 11))
                     return "CPF inválido.";
                 else
                 {
@@ -48,8 +50,7 @@ namespace Melvovio.Utilitarios.Componentes.FuncoesValidacao.Impl
 
                     digito = digito + resto;
 
-                    // The two computed check digits must match the last two characters. An
-                    // all-same-digit CPF such as 111.111.111-11 passes this test.
+                    // The two computed check digits must match the last two characters.
                     return cpf.EndsWith(digito) ? "" : "CPF inválido.";
                 }
             }

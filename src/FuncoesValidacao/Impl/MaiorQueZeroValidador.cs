@@ -9,8 +9,9 @@ namespace Melvovio.Utilitarios.Componentes.FuncoesValidacao.Impl
         {
             try
             {
-                // DBNull and empty strings convert to 0 and fail here. Null also converts to 0. A
-                // non-numeric string throws FormatException.
+                // Null converts to 0 and fails here. A non-numeric or empty string throws
+                // FormatException, DBNull or another object InvalidCastException, and a number out
+                // of the decimal range OverflowException: all are invalid values.
                 return (Convert.ToDecimal(editValue) > 0M) ? "" : "Valor tem que ser maior que 0 (Zero).";
             }
             catch (ArgumentException)
@@ -18,6 +19,14 @@ namespace Melvovio.Utilitarios.Componentes.FuncoesValidacao.Impl
                 return "Valor inválido.";
             }
             catch (FormatException)
+            {
+                return "Valor inválido.";
+            }
+            catch (InvalidCastException)
+            {
+                return "Valor inválido.";
+            }
+            catch (OverflowException)
             {
                 return "Valor inválido.";
             }

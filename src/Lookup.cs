@@ -887,8 +887,8 @@ namespace Melvovio.Utilitarios.Componentes
                 {
                     if (campo.Contains("."))
                     {
-                        PropertyInfo propriedadeAninhada = Exemplo.GetType().GetProperty(campo.Split('.')[0]);
-                        object valorAninhado = propriedadeAninhada.GetValue(Exemplo, null);
+                        PropertyInfo propriedadeAninhada = (exemploAninhado ?? Exemplo).GetType().GetProperty(campo.Split('.')[0]);
+                        object valorAninhado = propriedadeAninhada.GetValue(exemploAninhado ?? Exemplo, null);
                         if (valorAninhado != null)
                         {
                             // The nested example filters the nested entity's table; the property takes the ids found.

@@ -152,6 +152,13 @@ namespace Melvovio.Utilitarios.Componentes.Tests
             lookup.Text = "AN";
             lookup.Localizar();
             Assert.Equal(2, lookup.ID);
+
+            // And through each level of a deeper path.
+            lookup.Exemplo = new Cliente { Cidade = new Cidade { Estado = new Estado { Nome = "Rio" } } };
+            lookup.CamposRestricoesAND[0] = "Cidade.Estado.Nome";
+            lookup.Text = "AN";
+            lookup.Localizar();
+            Assert.Equal(2, lookup.ID);
         }
 
         [Fact]

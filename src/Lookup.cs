@@ -767,9 +767,9 @@ namespace Melvovio.Utilitarios.Componentes
             }
             return valor;
         }
-        private ICriterion CreateJunction(Junction disjunction, List<string> CamposRestricoesOR)
+        private ICriterion CreateJunction(Junction junction, List<string> CamposRestricoes)
         {
-            return CreateJunction(disjunction, CamposRestricoesOR, typeof(Int16));
+            return CreateJunction(junction, CamposRestricoes, typeof(Int16));
         }
 
 
@@ -787,10 +787,10 @@ namespace Melvovio.Utilitarios.Componentes
             AtribuirValoresCampos(resultado, Selecionado);
             AtualizaCampo();
         }
-        private void ConvertHSQLResultsToResultado(IList teste)
+        private void ConvertHSQLResultsToResultado(IList valores)
         {
             ltResultado.Clear();
-            foreach (object[] item in teste)
+            foreach (object[] item in valores)
             {
                 Resultado resultado = new Resultado();
                 switch (CamposPesquisa.Length) //This will do a fall-through and pick all the results based on the campos selecionados
@@ -879,7 +879,7 @@ namespace Melvovio.Utilitarios.Componentes
         }
         private ICriterion CreateJunction(Junction junction, List<string> CamposRestricoes, Type exemploClass, object exemploAninhado = null)
         {
-            bool isInt = exemploClass.Equals(typeof(Int16));
+            bool exemploPrincipal = exemploClass.Equals(typeof(Int16));
 
             foreach (string campo in CamposRestricoes)
             {
@@ -897,7 +897,7 @@ namespace Melvovio.Utilitarios.Componentes
                     }
                     Example example;
 
-                    if (!isInt)
+                    if (!exemploPrincipal)
                     {
                         example = Example.Create(exemploAninhado).ExcludeZeroes().IgnoreCase().ExcludeNulls().EnableLike(MatchMode.Start);
                     }

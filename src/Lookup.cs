@@ -114,7 +114,6 @@ namespace Melvovio.Utilitarios.Componentes
                     ID = 0;
                     return;
                 }
-                Type sType = value.GetType();
                 int id = 0;
                 try
                 {
@@ -871,8 +870,7 @@ namespace Melvovio.Utilitarios.Componentes
             string[] nomeCampoArray = nomeCampo.Split('.');
             for (int i = 0; i < nomeCampoArray.Length; i++)
             {
-                var incrementalObj = obj.GetType().GetProperty(nomeCampoArray[i]).GetValue(obj, null);
-                obj = incrementalObj;
+                obj = obj.GetType().GetProperty(nomeCampoArray[i]).GetValue(obj, null);
             }
 
             return obj;

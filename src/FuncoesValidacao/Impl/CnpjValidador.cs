@@ -24,7 +24,7 @@ namespace Melvovio.Utilitarios.Componentes.FuncoesValidacao.Impl
 
                 int[] digitos, soma, resultado;
                 int nrDig;
-                string ftmt = "6543298765432";
+                string pesos = "6543298765432";
                 digitos = new int[14];
                 soma = new int[2];
                 soma[0] = 0;
@@ -46,11 +46,11 @@ namespace Melvovio.Utilitarios.Componentes.FuncoesValidacao.Impl
                             // The first check digit uses weights 5,4,3,2,9..2 over digits 0–11.
                             // The second uses 6,5,4,3,2,9..2 over digits 0–12. Both come from the
                             // same string, offset by one.
-                            soma[0] = soma[0] + (digitos[nrDig] * int.Parse(ftmt.Substring(nrDig + 1, 1)));
+                            soma[0] = soma[0] + (digitos[nrDig] * int.Parse(pesos.Substring(nrDig + 1, 1)));
                         }
                         if (nrDig <= 12)
                         {
-                            soma[1] = soma[1] + (digitos[nrDig] * int.Parse(ftmt.Substring(nrDig, 1)));
+                            soma[1] = soma[1] + (digitos[nrDig] * int.Parse(pesos.Substring(nrDig, 1)));
                         }
                     }
                     for (nrDig = 0; nrDig < 2; nrDig++)
